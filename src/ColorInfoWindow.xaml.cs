@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.Globalization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -94,7 +93,7 @@ namespace ICCCalcWPF
 		private static void AppendColor(StringBuilder text, string caption, XyzColor xyz)
 		{
 			double sum = xyz.X + xyz.Y + xyz.Z;
-			text.AppendFormat(CultureInfo.CurrentCulture, "{0,-16} X {1,7:F4}  Y {2,7:F4}  Z {3,7:F4}   x {4,6:F4}  y {5,6:F4}", caption, xyz.X, xyz.Y, xyz.Z, xyz.X / sum, xyz.Y / sum).AppendLine();
+			text.AppendFormat("{0,-16} X {1,7:F4}  Y {2,7:F4}  Z {3,7:F4}   x {4,6:F4}  y {5,6:F4}", caption, xyz.X, xyz.Y, xyz.Z, xyz.X / sum, xyz.Y / sum).AppendLine();
 		}
 		private Point DiagramPoint(double x, double y, double z)
 		{
