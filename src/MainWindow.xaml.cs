@@ -84,7 +84,10 @@ namespace ICCCalcWPF
 		}
 		private static void DisplayProfileHandler(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
+			// The previous display profile is released once the transforms are rebuilt on the new one.
+			IntPtr hProfOld = (d as MainWindow).DisplayProfileHandle;
 			(d as MainWindow).DisplayProfileHandle = (d as MainWindow).cCtx.OpenProfile((string)e.NewValue);
+			(d as MainWindow).cCtx.ReleaseProfile(hProfOld);
 		}
 		private static void DisplayProfileHandleHandler(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
@@ -810,10 +813,9 @@ namespace ICCCalcWPF
 			ErrorLogCheck.Click += ErrorLogHandler;
 			RightInfoCheck.Click += RightInfoHandler;
 			LeftInfoCheck.Click += LeftInfoHandler;
-			// AddedItems is indexed without a check, so a selection change that adds nothing would
-			// throw here.
-			ProfileList.SelectionChanged += (s, args) => (s as ListBox).ScrollIntoView(args.AddedItems[0]);
-			TargetProfileList.SelectionChanged += (s, args) => (s as ListBox).ScrollIntoView(args.AddedItems[0]);
+			// A selection change that only clears the selection adds nothing to scroll to.
+			ProfileList.SelectionChanged += (s, args) => { if(args.AddedItems.Count > 0) (s as ListBox).ScrollIntoView(args.AddedItems[0]); };
+			TargetProfileList.SelectionChanged += (s, args) => { if(args.AddedItems.Count > 0) (s as ListBox).ScrollIntoView(args.AddedItems[0]); };
 			foreach(TextBox textBox in textBoxes[0])
 			{
 				textBox.TextChanged += LeftEditTextChangedHandler;
@@ -1092,10 +1094,9 @@ namespace ICCCalcWPF
 					}
 					for(i = 0; i < channelsIn[colorSpace]; i++)
 					{
-						// The value is truncated toward zero before it is stored. Only the low 16
-						// bits are written, so a box value above the slider maximum wraps around
-						// instead of clamping.
-						uint value = (uint)(Convert.ToDouble(boxes[i].Text) * scale);
+						// The value is clamped to the 16-bit range, as the slider clamps it to its
+						// own, and truncated toward zero before it is stored.
+						uint value = (uint)Math.Max(0.0, Math.Min(65535.0, Convert.ToDouble(boxes[i].Text) * scale));
 						Marshal.WriteInt16(buffer, 2 * i, (short)value);
 					}
 				};
@@ -1111,8 +1112,12 @@ namespace ICCCalcWPF
 			{
 				// A box holding a partial or unparsable number raises FormatException. That
 				// conversion is dropped quietly, and the previous colors stay on screen. Other
-				// exceptions are rethrown after the flags are restored. In both cases the native
-				// buffers from above are not freed.
+				// exceptions are rethrown after the native buffers from above are freed and the
+				// flags are restored.
+				foreach(IntPtr hPtr in new IntPtr[] {sourceBuffer, targetBuffer, displayBuffer, floatBuffer})
+				{
+					Marshal.FreeCoTaskMem(hPtr);
+				}
 				isConverting = false;
 				isInternalChange = internalChange;
 				if(ex.GetType() == typeof(FormatException))
