@@ -443,10 +443,10 @@ namespace ICCCalcWPF
 			this.InitializeComponent();
 			try
 			{
-				int temp = LcmsColorConverter.cmsGetEncodedCMMversion();
+				int version = LcmsColorConverter.cmsGetEncodedCMMversion();
 				// The encoded version splits into major and minor. For example, 2090 shows as 2
 				// and 9.0. If the library call fails, a suffix is appended to the title instead.
-				this.Title = string.Format(StringTable.DecodedString35(), this.Title, temp / 1000, (temp % 1000) / 10.0);
+				this.Title = string.Format(StringTable.DecodedString35(), this.Title, version / 1000, (version % 1000) / 10.0);
 			}
 			catch
 			{
@@ -517,8 +517,8 @@ namespace ICCCalcWPF
 
 			// locate surface profiles
 			string[] ProfilePaths = new string[0];
-			int currentBell = 0;
-			int[] profileBell = new int[0];
+			int currentGroup = 0;
+			int[] profileGroups = new int[0];
 			string[] foundFiles;
 
 			// redist folder
@@ -530,47 +530,47 @@ namespace ICCCalcWPF
 					if(Directory.Exists(profDir) && (foundFiles = Directory.GetFiles(profDir, StringTable.DecodedString49())).Count() > 0)
 					{
 						ProfilePaths = ProfilePaths.Concat(foundFiles).ToArray();
-						// Each folder that yields files gets its own group number. profileBell[j]
+						// Each folder that yields files gets its own group number. profileGroups[j]
 						// records which folder ProfilePaths[j] came from.
-						profileBell = profileBell.Concat(Enumerable.Repeat<int>(++currentBell, foundFiles.Length)).ToArray();
+						profileGroups = profileGroups.Concat(Enumerable.Repeat<int>(++currentGroup, foundFiles.Length)).ToArray();
 					}
 				}
 			}
 
-			string gamdir = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFilesX86);
-			if(string.IsNullOrEmpty(gamdir))
+			string sharedFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFilesX86);
+			if(string.IsNullOrEmpty(sharedFolder))
 			{
-				gamdir = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
+				sharedFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonProgramFiles);
 			}
-			gamdir += StringTable.DecodedString50();
+			sharedFolder += StringTable.DecodedString50();
 			// Errors while probing the shared folders are ignored, and any files already collected
 			// are kept.
 			try
 			{
-				if(Directory.Exists(gamdir))
+				if(Directory.Exists(sharedFolder))
 				{
-					if((foundFiles = Directory.GetFiles(gamdir, StringTable.DecodedString49())).Count() > 0)
+					if((foundFiles = Directory.GetFiles(sharedFolder, StringTable.DecodedString49())).Count() > 0)
 					{
 						ProfilePaths = ProfilePaths.Concat(foundFiles).ToArray();
-						profileBell = profileBell.Concat(Enumerable.Repeat<int>(++currentBell, foundFiles.Length)).ToArray();
+						profileGroups = profileGroups.Concat(Enumerable.Repeat<int>(++currentGroup, foundFiles.Length)).ToArray();
 					}
 				}
-				gamdir += StringTable.DecodedString51();
-				if(Directory.Exists(gamdir))
+				sharedFolder += StringTable.DecodedString51();
+				if(Directory.Exists(sharedFolder))
 				{
-					if((foundFiles = Directory.GetFiles(gamdir, StringTable.DecodedString49())).Count() > 0)
+					if((foundFiles = Directory.GetFiles(sharedFolder, StringTable.DecodedString49())).Count() > 0)
 					{
 						ProfilePaths = ProfilePaths.Concat(foundFiles).ToArray();
-						profileBell = profileBell.Concat(Enumerable.Repeat<int>(++currentBell, foundFiles.Length)).ToArray();
+						profileGroups = profileGroups.Concat(Enumerable.Repeat<int>(++currentGroup, foundFiles.Length)).ToArray();
 					}
 				}
-				gamdir += StringTable.DecodedString52();
-				if(Directory.Exists(gamdir))
+				sharedFolder += StringTable.DecodedString52();
+				if(Directory.Exists(sharedFolder))
 				{
-					if((foundFiles = Directory.GetFiles(gamdir, StringTable.DecodedString49())).Count() > 0)
+					if((foundFiles = Directory.GetFiles(sharedFolder, StringTable.DecodedString49())).Count() > 0)
 					{
 						ProfilePaths = ProfilePaths.Concat(foundFiles).ToArray();
-						profileBell = profileBell.Concat(Enumerable.Repeat<int>(++currentBell, foundFiles.Length)).ToArray();
+						profileGroups = profileGroups.Concat(Enumerable.Repeat<int>(++currentGroup, foundFiles.Length)).ToArray();
 					}
 				}
 			}
@@ -586,9 +586,9 @@ namespace ICCCalcWPF
 			GetColorDirectory(null, sCmsPath, ref nLength);
 			ProfilePaths = ProfilePaths.Concat(Directory.GetFiles(sCmsPath.ToString(), StringTable.DecodedString49())).ToArray();
 			// Every file from the system color directory gets the next group number. The repeat
-			// count is whatever is still unnumbered, so profileBell stays the same length as
+			// count is whatever is still unnumbered, so profileGroups stays the same length as
 			// ProfilePaths.
-			profileBell = profileBell.Concat(Enumerable.Repeat<int>(++currentBell, ProfilePaths.Length - profileBell.Length)).ToArray();
+			profileGroups = profileGroups.Concat(Enumerable.Repeat<int>(++currentGroup, ProfilePaths.Length - profileGroups.Length)).ToArray();
 
 			// checking for and adding all the ICC files
 			int j = 0;
@@ -643,7 +643,7 @@ namespace ICCCalcWPF
 									colorSpaceIn,
 									colorSpaceOut,
 									colorSpaceOrder[colorSpaceIn] + ((class_ == TagCode.OutputClass) ? 1 : 0),
-									profileBell[j]
+									profileGroups[j]
 								);
 							}
 							catch (Exception ex)
@@ -898,7 +898,7 @@ namespace ICCCalcWPF
 			}
 
 			// pre-allocate memory for transform profile handles
-			IntPtr hm = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(IntPtr)) * 3);
+			IntPtr hProfiles = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(IntPtr)) * 3);
 
 			// rendering parameters
 			var renderingIn = new LevelCode[]{(LevelCode)IntentCombo.SelectedIndex, (LevelCode)IntentCombo.SelectedIndex};
@@ -969,25 +969,25 @@ namespace ICCCalcWPF
 			};
 
 			// left to right, left to display and left to XYZ
-			Marshal.WriteIntPtr(hm, 0, hProfLeft);
-			Marshal.WriteIntPtr(hm, Marshal.SizeOf(typeof(IntPtr)), hProfRight);
-			hTransformLeftRight = cmsCreateExtendedTransform((IntPtr)1, 2U, hm, bpcToggle, renderingIn, noAdaptationStates, IntPtr.Zero, 0U, pixelTypeIn, pixelTypeOut, baseFlags | extraFlagsNull[sameProfileCase[0]]);
-			Marshal.WriteIntPtr(hm, Marshal.SizeOf(typeof(IntPtr)), hDisplay);
-			hTransformLeftDisplay = cmsCreateExtendedTransform((IntPtr)2, 2U, hm, toggleP, renderingP, displayAdaptationStates, IntPtr.Zero, 0U, pixelTypeIn, FlagCode.RGB_8, baseFlags | extraFlagsNull[sameProfileCase[1]]);
-			Marshal.WriteIntPtr(hm, Marshal.SizeOf(typeof(IntPtr)), hWhiteCtx);
-			hTransformLeftXYZ = cmsCreateExtendedTransform((IntPtr)2, 2U, hm, toggleOut, renderingOut, adaptationStates, IntPtr.Zero, 0U, pixelTypeIn, FlagCode.XYZ_DBL, extraFlags);
+			Marshal.WriteIntPtr(hProfiles, 0, hProfLeft);
+			Marshal.WriteIntPtr(hProfiles, Marshal.SizeOf(typeof(IntPtr)), hProfRight);
+			hTransformLeftRight = cmsCreateExtendedTransform((IntPtr)1, 2U, hProfiles, bpcToggle, renderingIn, noAdaptationStates, IntPtr.Zero, 0U, pixelTypeIn, pixelTypeOut, baseFlags | extraFlagsNull[sameProfileCase[0]]);
+			Marshal.WriteIntPtr(hProfiles, Marshal.SizeOf(typeof(IntPtr)), hDisplay);
+			hTransformLeftDisplay = cmsCreateExtendedTransform((IntPtr)2, 2U, hProfiles, toggleP, renderingP, displayAdaptationStates, IntPtr.Zero, 0U, pixelTypeIn, FlagCode.RGB_8, baseFlags | extraFlagsNull[sameProfileCase[1]]);
+			Marshal.WriteIntPtr(hProfiles, Marshal.SizeOf(typeof(IntPtr)), hWhiteCtx);
+			hTransformLeftXYZ = cmsCreateExtendedTransform((IntPtr)2, 2U, hProfiles, toggleOut, renderingOut, adaptationStates, IntPtr.Zero, 0U, pixelTypeIn, FlagCode.XYZ_DBL, extraFlags);
 
 			// right to left, right to display and right to XYZ
-			Marshal.WriteIntPtr(hm, 0, hProfRight);
-			Marshal.WriteIntPtr(hm, Marshal.SizeOf(typeof(IntPtr)), hProfLeft);
-			hTransformRightLeft = cmsCreateExtendedTransform((IntPtr)3, 2U, hm, bpcToggle, renderingIn, noAdaptationStates, IntPtr.Zero, 0U, pixelTypeOut, pixelTypeIn, baseFlags | extraFlagsNull[sameProfileCase[0]]);
-			Marshal.WriteIntPtr(hm, Marshal.SizeOf(typeof(IntPtr)), hDisplay);
-			hTransformRightDisplay = cmsCreateExtendedTransform((IntPtr)4, 2U, hm, toggleP, renderingP, displayAdaptationStates, IntPtr.Zero, 0U, pixelTypeOut, FlagCode.RGB_8, baseFlags | extraFlagsNull[sameProfileCase[2]]);
-			Marshal.WriteIntPtr(hm, Marshal.SizeOf(typeof(IntPtr)), hWhiteCtx);
-			hTransformRightXYZ = cmsCreateExtendedTransform((IntPtr)2, 2U, hm, toggleOut, renderingOut, adaptationStates, IntPtr.Zero, 0U, pixelTypeOut, FlagCode.XYZ_DBL, extraFlags);
+			Marshal.WriteIntPtr(hProfiles, 0, hProfRight);
+			Marshal.WriteIntPtr(hProfiles, Marshal.SizeOf(typeof(IntPtr)), hProfLeft);
+			hTransformRightLeft = cmsCreateExtendedTransform((IntPtr)3, 2U, hProfiles, bpcToggle, renderingIn, noAdaptationStates, IntPtr.Zero, 0U, pixelTypeOut, pixelTypeIn, baseFlags | extraFlagsNull[sameProfileCase[0]]);
+			Marshal.WriteIntPtr(hProfiles, Marshal.SizeOf(typeof(IntPtr)), hDisplay);
+			hTransformRightDisplay = cmsCreateExtendedTransform((IntPtr)4, 2U, hProfiles, toggleP, renderingP, displayAdaptationStates, IntPtr.Zero, 0U, pixelTypeOut, FlagCode.RGB_8, baseFlags | extraFlagsNull[sameProfileCase[2]]);
+			Marshal.WriteIntPtr(hProfiles, Marshal.SizeOf(typeof(IntPtr)), hWhiteCtx);
+			hTransformRightXYZ = cmsCreateExtendedTransform((IntPtr)2, 2U, hProfiles, toggleOut, renderingOut, adaptationStates, IntPtr.Zero, 0U, pixelTypeOut, FlagCode.XYZ_DBL, extraFlags);
 
 			// cleanup
-			Marshal.FreeCoTaskMem(hm);
+			Marshal.FreeCoTaskMem(hProfiles);
 		}
 		private void ConvertColors(bool? disableConversion = null)
 		{
@@ -1189,7 +1189,7 @@ namespace ICCCalcWPF
 			// isConverting is raised so range changes on the sliders cannot start a conversion
 			// with limits only half set. The previous value is restored, not cleared, for callers
 			// already converting.
-			bool temp = isConverting;
+			bool wasConverting = isConverting;
 			isConverting = true;
 
 			string none = StringTable.DecodedString21();
@@ -1298,7 +1298,7 @@ namespace ICCCalcWPF
 					sliders[side][i].LargeChange = pixelLargeChange[i];
 				}
 			}
-			isConverting = temp;
+			isConverting = wasConverting;
 		}
 		private void SettingsChangedHandler(object o, SelectionChangedEventArgs e)
 		{
