@@ -594,8 +594,7 @@ namespace ICCCalcWPF
 			int j = 0;
 			foreach(string path in ProfilePaths)
 			{
-				IntPtr hProfTemp = IntPtr.Zero;
-				hProfTemp = cmsOpenProfileFromFile(path, StringTable.DecodedString53());
+				IntPtr hProfTemp = cmsOpenProfileFromFile(path, StringTable.DecodedString53());
 				if(hProfTemp != IntPtr.Zero)
 				{
 					TagCode class_ = cmsGetDeviceClass(hProfTemp);
@@ -680,8 +679,7 @@ namespace ICCCalcWPF
 				// gray profile.
 				CieXyY srcWhiteXyY = new CieXyY { cx = 0.3127, cy = 0.3291, cz = 1.0 };
 				{
-					IntPtr TransferFunction = cmsBuildGamma(IntPtr.Zero, 2.2);
-					hProfGamma = cmsCreateGrayProfile(ref srcWhiteXyY, TransferFunction);
+					hProfGamma = cmsCreateGrayProfile(ref srcWhiteXyY, cmsBuildGamma(IntPtr.Zero, 2.2));
 				}
 			}
 		}
@@ -741,8 +739,7 @@ namespace ICCCalcWPF
 				}
 				return list;
 			};
-			FrameworkElement[] indicators = null;
-			indicators = getChildrenByTag(this, StringTable.DecodedString59(), null).ToArray();
+			FrameworkElement[] indicators = getChildrenByTag(this, StringTable.DecodedString59(), null).ToArray();
 			labels[0] = new Label[indicators.Length];
 			for(int i = 0; i < indicators.Length; i++)
 			{
@@ -1016,7 +1013,6 @@ namespace ICCCalcWPF
 			IntPtr floatBuffer = Marshal.AllocCoTaskMem(24);
 			IntPtr leftData, rightData;
 			ColorXyz labValues = new ColorXyz();
-			XyzColor xyz;
 			int i;
 			double sourceScale, targetScale;
 			Slider[] sourceSliders, targetSliders;
@@ -1169,11 +1165,9 @@ namespace ICCCalcWPF
 
 			// XYZ values for the info window
 			cmsDoTransform(hTransformLeftXYZ, leftData, floatBuffer, 1);
-			xyz = (XyzColor)Marshal.PtrToStructure(floatBuffer, typeof(XyzColor));
-			cInfo.LeftColor_XYZ = xyz;
+			cInfo.LeftColor_XYZ = (XyzColor)Marshal.PtrToStructure(floatBuffer, typeof(XyzColor));
 			cmsDoTransform(hTransformRightXYZ, rightData, floatBuffer, 1);
-			xyz = (XyzColor)Marshal.PtrToStructure(floatBuffer, typeof(XyzColor));
-			cInfo.RightColor_XYZ = xyz;
+			cInfo.RightColor_XYZ = (XyzColor)Marshal.PtrToStructure(floatBuffer, typeof(XyzColor));
 
 			// cleanup
 			IntPtr[] hPtrs = {sourceBuffer, targetBuffer, displayBuffer, floatBuffer};
