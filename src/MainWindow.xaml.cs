@@ -868,11 +868,11 @@ namespace ICCCalcWPF
 			IntPtr hMonitor = MonitorFromRect(ref monitorRect, MonitorDefaultToNearest);
 			HeaderRecord monitorInfo = new HeaderRecord();
 			// The size field must be set before calling GetMonitorInfo, or the call fails.
-			monitorInfo.HeaderSize = (uint)Marshal.SizeOf(monitorInfo);
+			monitorInfo.Size = (uint)Marshal.SizeOf(monitorInfo);
 			if(GetMonitorInfo(hMonitor, ref monitorInfo))
 			{
 				nLength = 0;
-				string lpMonitor = monitorInfo.HeaderText;
+				string lpMonitor = monitorInfo.DeviceName;
 				// The monitor's device name is used as both driver and device to get an
 				// information context for GetICMProfile. The first call only returns the length.
 				IntPtr hDC = CreateIC(lpMonitor, lpMonitor, null, IntPtr.Zero);

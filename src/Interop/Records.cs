@@ -53,11 +53,11 @@ namespace Interop
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
 	public struct HeaderRecord
 	{
-		public uint HeaderSize;
+		public uint Size;
 		public RectRecord MonitorRect;
 		public RectRecord WorkRect;
 		public uint Flags;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
-		public string HeaderText;
+		public string DeviceName;
 	}
 }
